@@ -44,6 +44,10 @@ namespace System.Navision.Wcf
                 {
                     try
                     {
+                        // Parsed before anything is removed, so a bad URI leaves the previous
+                        // publishing as it was.
+                        Uri url = string.IsNullOrEmpty(value) ? null : new Uri(value);
+
                         // Any existing metadata behavior is removed first, because a behavior
                         // collection holds at most one of each type.
                         for (int i = 0; i < sh.Description.Behaviors.Count; i++)
@@ -63,7 +67,7 @@ namespace System.Navision.Wcf
                         {
                             ServiceMetadataBehavior sm = new ServiceMetadataBehavior();
                             sm.HttpGetEnabled = true;
-                            sm.HttpGetUrl = new Uri(value);
+                            sm.HttpGetUrl = url;
                             sh.Description.Behaviors.Add(sm);
                         }
 
