@@ -36,8 +36,9 @@ namespace System.Navision.Wcf
             catch (Exception ex)
             {
                 // The constructor sets no handlers, so OnError is still null here and FireOnError
-                // raises nothing.
+                // raises nothing; rethrown so creation fails rather than leaving a server with no host.
                 FireOnError(ex.Message);
+                throw;
             }
         }
     }

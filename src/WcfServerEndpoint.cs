@@ -41,7 +41,7 @@ namespace System.Navision.Wcf
     [ClassInterface(ClassInterfaceType.None)]
     [ComSourceInterfaces(typeof(IWcfServerEndpointEvents))]
     [Guid("DA272531-9974-4d17-B5B0-A0FE2B081C92")]
-    [ProgId("System.Navision.Wcf.IWcfServer")]
+    [ProgId("System.Navision.Wcf.IWcfServerEndpoint")]
     public sealed partial class WcfServerEndpoint : IWcfServerEndpoint
     {
         private string uri;

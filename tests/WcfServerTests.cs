@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Runtime.InteropServices;
 using System.Navision.Wcf;
 using System.Navision.Wcf.Services;
 using System.ServiceModel;
@@ -94,6 +95,9 @@ namespace System.Navision.Wcf.Tests
             server.RemoveEndpoint("http://localhost:8742/a");
             Assert.Equal(1, server.Count);
             Assert.Same(second, server.GetEndPoint("http://localhost:8742/b"));
+
+            // COM creates each class by its own ProgId.
+            Assert.NotEqual(Marshal.GenerateProgIdForType(typeof(WcfServer)), Marshal.GenerateProgIdForType(typeof(WcfServerEndpoint)));
         }
 
         [Fact]

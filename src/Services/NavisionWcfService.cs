@@ -26,7 +26,10 @@ namespace System.Navision.Wcf.Services
                 DOMDocument40Class dom = new DOMDocument40Class();
                 // External entities and DTDs in the message are not fetched.
                 dom.resolveExternals = false;
-                dom.loadXML(message);
+                if (!dom.loadXML(message))
+                {
+                    throw new Exception("The message is not well-formed XML.");
+                }
                 WcfServerEndpoint ep = Server.GetEndPoint(uri);
                 ep.FireGetMessage(dom);
 
